@@ -27,7 +27,7 @@ namespace Get_Linux
                     Directory.CreateDirectory(Application.StartupPath + "\\Data\\Icons\\");
                 }
                 My.MyProject.Forms.Main.ListView1.Items.Clear();
-                var stream = My.MyProject.Forms.Main.CFG_WebClient.OpenRead("https://get-linux.googlecode.com/svn/trunk/Data/Operating Systems/OSL.cfg");
+                var stream = My.MyProject.Forms.Main.CFG_WebClient.OpenRead(My.MyProject.Server + "/svn/trunk/Data/Operating Systems/OSL.cfg");
                 var streamReader = new StreamReader(stream);
                 while (!streamReader.EndOfStream)
                 {
@@ -36,11 +36,11 @@ namespace Get_Linux
                     {
                         My.MyProject.Forms.Splash.Loading = "Downloading:" + text + ".png";
                         My.MyProject.Forms.Splash.Loading_AccessControl();
-                        My.MyProject.Forms.Main.CFG_WebClient.DownloadFile(new Uri("https://get-linux.googlecode.com/svn/trunk/Data/Operating Systems/" + text + "/Icon.png"), Application.StartupPath + "\\Data\\Icons\\" + text + ".png");
+                        My.MyProject.Forms.Main.CFG_WebClient.DownloadFile(new Uri(My.MyProject.Server + "/svn/trunk/Data/Operating Systems/" + text + "/Icon.png"), Application.StartupPath + "\\Data\\Icons\\" + text + ".png");
                     }
                     My.MyProject.Forms.Splash.Loading = "Loading: " + text;
                     My.MyProject.Forms.Splash.Loading_AccessControl();
-                    My.MyProject.Forms.Main.ImageList_Main.Images.Add(text, Image.FromFile(Application.StartupPath + "\\Data\\Icons\\" + text + ".png"));
+                    My.MyProject.Forms.Main.ImageList_Main.Images.Add(text, Image.FromStream(new MemoryStream(File.ReadAllBytes(Application.StartupPath + "\\Data\\Icons\\" + text + ".png"))));
                     My.MyProject.Forms.Main.ListView1.Items.Add(text, text);
                     AutoComplete_Operating_Systems.Add(text);
                 }
@@ -436,7 +436,7 @@ namespace Get_Linux
                     My.MyProject.Forms.Main.NotifyIcon_Requesting.BalloonTipText = "Checking for updates.";
                     My.MyProject.Forms.Main.NotifyIcon_Requesting.ShowBalloonTip(1500);
                     My.MyProject.Forms.Debug.TextBox_Action_Log.AppendText("<" + Conversions.ToString(DateAndTime.Now.ToString("hh:mm:ss.fff tt")) + "> Action: Checking for updates" + Environment.NewLine);
-                    var stream = My.MyProject.Forms.Main.CFG_WebClient.OpenRead("https://get-linux.googlecode.com/svn/trunk/Data/Version.cfg");
+                    var stream = My.MyProject.Forms.Main.CFG_WebClient.OpenRead(My.MyProject.Server + "/svn/trunk/Data/Version.cfg");
                     var streamReader = new StreamReader(stream);
                     string text = streamReader.ReadLine();
                     streamReader.Close();
@@ -455,7 +455,7 @@ namespace Get_Linux
                             My.MyProject.Forms.Main.NotifyIcon_Requesting.ShowBalloonTip(1500);
                             My.MyProject.Forms.Debug.TextBox_Action_Log.AppendText("<" + Conversions.ToString(DateAndTime.Now.ToString("hh:mm:ss.fff tt")) + "> Action: Updating..." + Environment.NewLine);
                             My.MyProject.Computer.FileSystem.RenameFile(Application.ExecutablePath.ToString(), "Get Linux_OLD.exe");
-                            My.MyProject.Forms.Main.CFG_WebClient.DownloadFile(new Uri("https://get-linux.googlecode.com/svn/trunk/Data/New Release/Get Linux.exe"), Application.StartupPath + "\\Get Linux.exe");
+                            My.MyProject.Forms.Main.CFG_WebClient.DownloadFile(new Uri(My.MyProject.Server + "/svn/trunk/Data/New Release/Get Linux.exe"), Application.StartupPath + "\\Get Linux.exe");
                             Process.Start(Application.StartupPath + "\\Get Linux.exe");
                             Application.Exit();
                         }
@@ -584,7 +584,7 @@ namespace Get_Linux
         {
             try
             {
-                var uri = new Uri("https://get-linux.googlecode.com");
+                var uri = new Uri(My.MyProject.Server);
                 My.MyProject.Forms.Main.Request = WebRequest.Create(uri);
                 My.MyProject.Forms.Main.Request.Proxy = null;
                 My.MyProject.Forms.Main.Response = My.MyProject.Forms.Main.Request.GetResponse();
