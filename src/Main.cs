@@ -54,7 +54,7 @@ namespace Get_Linux
             ImageList_Main = new ImageList(components) { ImageSize = new Size(32, 32), ColorDepth = ColorDepth.Depth32Bit };
             ListView1 = new ListView { Location = new Point(10, 95), Size = new Size(250, 400), LargeImageList = ImageList_Main, MultiSelect = false, HideSelection = false };
             TextBox_Search_For_OS = new TextBox { Location = new Point(60, 65), Width = 200, AutoCompleteMode = AutoCompleteMode.SuggestAppend, AutoCompleteSource = AutoCompleteSource.CustomSource };
-            PictureBox_OS_Image = new PictureBox { Location = new Point(350, 65), Size = new Size(300, 180), SizeMode = PictureBoxSizeMode.Zoom, BorderStyle = BorderStyle.FixedSingle, Cursor = Cursors.Hand };
+            PictureBox_OS_Image = new PictureBox { Location = new Point(350, 65), Size = new Size(300, 180), SizeMode = PictureBoxSizeMode.Zoom, WaitOnLoad = true, BorderStyle = BorderStyle.FixedSingle, Cursor = Cursors.Hand };
             TextBox_About = Field("About:", 255, 90);
             TextBox_About.Multiline = true;
             TextBox_About.ScrollBars = ScrollBars.Vertical;
@@ -118,6 +118,12 @@ namespace Get_Linux
             Selected_Index = ListView1.SelectedItems[0].Index;
             Selected_Item = ListView1.SelectedItems[0].ImageKey;
             Selected_OS = ListView1.SelectedItems[0].Text;
+            // After the caller is done with the item: a bad OS.cfg removes it from the list.
+            BeginInvoke(new Action(Load_OS_CFG));
+        }
+
+        private void Load_OS_CFG()
+        {
             Data.Clear_GUI_And_Data();
             My.MyProject.Forms.Debug.Log("Action: Loading OS CFG (" + Selected_OS + ")");
             try
