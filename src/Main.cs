@@ -73,7 +73,7 @@ namespace Get_Linux
             TextBox_Search_For_OS.KeyDown += TextBox_Search_For_OS_KeyDown;
             PictureBox_OS_Image.Click += PictureBox_OS_Image_Click;
             Button_Download.Click += Button_Download_Click;
-            NotifyIcon_Main.MouseClick += (sender, e) => Data.Show_Hide_Main_Window();
+            NotifyIcon_Main.Click += (sender, e) => Data.Show_Hide_Main_Window();
             Load += Main_Load;
             ClientSize = new Size(760, 510);
             Text = "Get Linux";
@@ -90,7 +90,7 @@ namespace Get_Linux
         private void Main_Load(object sender, EventArgs e)
         {
             My.MyProject.Forms.Splash.Show();
-            My.MyProject.Forms.Splash.Refresh();
+            Application.DoEvents();
             Data.Load_Settings();
             Data.Check_Connection();
             if (Connection)
@@ -185,7 +185,7 @@ namespace Get_Linux
             if (!string.IsNullOrEmpty(Website))
             {
                 My.MyProject.Forms.Debug.Log("Action: Opening Website (" + Website + ")");
-                Process.Start(Website);
+                Open(Website);
             }
         }
 
@@ -199,7 +199,7 @@ namespace Get_Linux
             if (!My.MyProject.Forms.Settings.CheckBox_Download_Enabled.Checked)
             {
                 My.MyProject.Forms.Debug.Log("Action: Opening Download (" + address + ")");
-                Process.Start(address);
+                Open(address);
                 return;
             }
             if (!OS_Download_Path.EndsWith(Path.DirectorySeparatorChar.ToString()))
@@ -235,17 +235,30 @@ namespace Get_Linux
             if (My.MyProject.Forms.Settings.RadioButton_Open_Download_File.Checked)
             {
                 My.MyProject.Forms.Debug.Log("Action: Opening Download File");
-                Process.Start(OS_Download_Path + OS_Download);
+                Open(OS_Download_Path + OS_Download);
             }
             else if (My.MyProject.Forms.Settings.RadioButton_Open_Download_Folder.Checked)
             {
                 My.MyProject.Forms.Debug.Log("Action: Opening Download Folder");
-                Process.Start(OS_Download_Path);
+                Open(OS_Download_Path);
             }
             else if (My.MyProject.Forms.Settings.RadioButton_Burn_ISO.Checked)
             {
                 My.MyProject.Forms.Debug.Log("Action: Burning ISO");
                 Data.isoburn();
+            }
+        }
+
+        // Opens a file, folder or address with the desktop's opener: xdg-open where the system is not Windows.
+        private static void Open(string target)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                Process.Start("xdg-open", "\"" + target + "\"");
+            }
+            else
+            {
+                Process.Start(target);
             }
         }
 

@@ -136,7 +136,7 @@ namespace Tests
             });
             Ui(() =>
             {
-                Assert.Equal(1, Main.ListView1.SelectedItems.Count);
+                Assert.Single(Main.ListView1.SelectedItems);
                 Assert.Equal(Main.ListView1.SelectedItems[0].Text, Main.Selected_OS);
                 Assert.NotNull(Main.Website);
             });
@@ -182,13 +182,17 @@ namespace Tests
         [Fact]
         public void Saving_a_missing_user_folder_keeps_the_default_one()
         {
+            Ui(() => Main.BeginInvoke(new Action(() => Settings.ShowDialog(Main))));
             Ui(() =>
             {
-                Settings.Show();
                 Settings.RadioButton_Download_User.Checked = true;
                 Settings.TextBox_Download_Path.Text = Path.Combine(Path.GetTempPath(), "no such folder");
                 Settings.Button_Save.PerformClick();
+            });
+            Ui(() =>
+            {
                 Assert.False(Settings.Visible);
+                Assert.False(Settings.IsDisposed);
                 Assert.Equal(Get_Linux.Main.Default_Download_Path, Main.OS_Download_Path);
             });
         }
