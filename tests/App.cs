@@ -79,8 +79,14 @@ namespace Tests
 
         public void Dispose()
         {
-            Ui(() => Main.Close());
-            Stop_Server();
+            try
+            {
+                Ui(() => Main.Close());
+            }
+            finally
+            {
+                Stop_Server();
+            }
         }
     }
 

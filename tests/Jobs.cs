@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Data = Get_Linux.Data;
 using Xunit;
@@ -22,7 +23,11 @@ namespace Tests
 
         private static string[] Listed() => Main.ListView1.Items.Cast<ListViewItem>().Select(item => item.Text).ToArray();
 
-        private static void Choose(string os) => Main.ListView1.Items.Cast<ListViewItem>().First(item => item.Text == os).Selected = true;
+        private static void Choose(string os)
+        {
+            Main.ListView1.SelectedItems.Clear();
+            Main.ListView1.Items.Cast<ListViewItem>().First(item => item.Text == os).Selected = true;
+        }
 
         private static string Log => Get_Linux.My.MyProject.Forms.Debug.TextBox_Action_Log.Text;
 
@@ -140,6 +145,20 @@ namespace Tests
                 Assert.Equal(Main.ListView1.SelectedItems[0].Text, Main.Selected_OS);
                 Assert.NotNull(Main.Website);
             });
+            string first = Main.Selected_OS, other = first == "Debian" ? "Fedora" : "Debian";
+            Ui(() =>
+            {
+                Search(other);
+                Search(first.Substring(0, 3));
+                Assert.Equal(new[] { other }, Main.ListView1.SelectedItems.Cast<ListViewItem>().Select(item => item.Text));
+            });
+        }
+
+        // Types a name into the search box and presses Enter.
+        private static void Search(string name)
+        {
+            Main.TextBox_Search_For_OS.Text = name;
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Main.TextBox_Search_For_OS, new object[] { new KeyEventArgs(Keys.Enter) });
         }
 
         [Fact]
