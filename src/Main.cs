@@ -35,6 +35,7 @@ namespace Get_Linux
 
         // The disc image this machine would download: 64-bit where the system is 64-bit and the OS has one.
         private bool Uses_64 => Environment.Is64BitOperatingSystem && !string.IsNullOrEmpty(Download_64);
+        private string Download_Address => Uses_64 ? Download_64 : Download_32;
 
         public Main()
         {
@@ -152,7 +153,7 @@ namespace Get_Linux
                 File_Size_64 = values[9];
                 TextBox_File_Size.Text = Uses_64 ? File_Size_64 : File_Size_32;
                 ToolTip_Main.SetToolTip(PictureBox_OS_Image, Website);
-                ToolTip_Main.SetToolTip(Button_Download, Uses_64 ? Download_64 : Download_32);
+                ToolTip_Main.SetToolTip(Button_Download, Download_Address);
                 My.MyProject.Forms.Debug.Log("Information: OS CFG Loaded (" + Selected_OS + ")");
             }
             catch (WebException ex)
@@ -191,7 +192,7 @@ namespace Get_Linux
 
         private void Button_Download_Click(object sender, EventArgs e)
         {
-            string address = Uses_64 ? Download_64 : Download_32;
+            string address = Download_Address;
             if (string.IsNullOrEmpty(address))
             {
                 return;
