@@ -27,6 +27,8 @@ namespace Get_Linux
                     Directory.CreateDirectory(Application.StartupPath + "\\Data\\Icons\\");
                 }
                 My.MyProject.Forms.Main.ListView1.Items.Clear();
+                My.MyProject.Forms.Main.ImageList_Main.Images.Clear();
+                AutoComplete_Operating_Systems.Clear();
                 var stream = My.MyProject.Forms.Main.CFG_WebClient.OpenRead(My.MyProject.Server + "/svn/trunk/Data/Operating Systems/OSL.cfg");
                 var streamReader = new StreamReader(stream);
                 while (!streamReader.EndOfStream)
@@ -442,7 +444,7 @@ namespace Get_Linux
                     streamReader.Close();
                     My.MyProject.Forms.Main.NotifyIcon_Requesting.Visible = false;
                     FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(Application.ExecutablePath.ToString());
-                    if (Operators.CompareString(versionInfo.FileVersion, text, false) < 0)
+                    if (new Version(versionInfo.FileVersion) < new Version(text))
                     {
                         My.MyProject.Forms.Debug.TextBox_Action_Log.AppendText("<" + Conversions.ToString(DateAndTime.Now.ToString("hh:mm:ss.fff tt")) + "> Information: Update is available version " + text + " Download update now?" + Environment.NewLine);
                         MsgBoxResult msgBoxResult = Interaction.MsgBox("Update is available version " + text + "\r\nDownload update now?", MsgBoxStyle.YesNo, "Get Linux");
@@ -454,8 +456,20 @@ namespace Get_Linux
                             My.MyProject.Forms.Main.NotifyIcon_Requesting.BalloonTipText = "Updating...";
                             My.MyProject.Forms.Main.NotifyIcon_Requesting.ShowBalloonTip(1500);
                             My.MyProject.Forms.Debug.TextBox_Action_Log.AppendText("<" + Conversions.ToString(DateAndTime.Now.ToString("hh:mm:ss.fff tt")) + "> Action: Updating..." + Environment.NewLine);
+                            File.Delete(Application.StartupPath + "\\Get Linux_OLD.exe");
                             My.MyProject.Computer.FileSystem.RenameFile(Application.ExecutablePath.ToString(), "Get Linux_OLD.exe");
-                            My.MyProject.Forms.Main.CFG_WebClient.DownloadFile(new Uri(My.MyProject.Server + "/svn/trunk/Data/New Release/Get Linux.exe"), Application.StartupPath + "\\Get Linux.exe");
+                            try
+                            {
+                                My.MyProject.Forms.Main.CFG_WebClient.DownloadFile(new Uri(My.MyProject.Server + "/svn/trunk/Data/New Release/Get Linux.exe"), Application.StartupPath + "\\Get Linux.exe");
+                            }
+                            catch (Exception)
+                            {
+                                File.Delete(Application.StartupPath + "\\Get Linux.exe");
+                                File.Move(Application.StartupPath + "\\Get Linux_OLD.exe", Application.ExecutablePath);
+                                My.MyProject.Forms.Main.NotifyIcon_Main.Visible = true;
+                                My.MyProject.Forms.Main.Show();
+                                throw;
+                            }
                             Process.Start(Application.StartupPath + "\\Get Linux.exe");
                             Application.Exit();
                         }
@@ -475,6 +489,7 @@ namespace Get_Linux
             {
                 ProjectData.SetProjectError(ex);
                 WebException ex2 = ex;
+                My.MyProject.Forms.Main.NotifyIcon_Requesting.Visible = false;
                 My.MyProject.Forms.Main.NotifyIcon_Main.BalloonTipText = "Connection Failed: " + ex2.Message;
                 My.MyProject.Forms.Main.NotifyIcon_Main.ShowBalloonTip(1500);
                 My.MyProject.Forms.Debug.TextBox_Action_Log.AppendText("<" + Conversions.ToString(DateAndTime.Now.ToString("hh:mm:ss.fff tt")) + "> Error: Connection Failed (" + ex2.Message + ")" + Environment.NewLine);
@@ -485,6 +500,7 @@ namespace Get_Linux
             {
                 ProjectData.SetProjectError(projectError);
                 var ex3 = projectError;
+                My.MyProject.Forms.Main.NotifyIcon_Requesting.Visible = false;
                 Interaction.MsgBox(ex3.Message, MsgBoxStyle.Critical);
                 ProjectData.ClearProjectError();
             }

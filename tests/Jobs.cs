@@ -239,6 +239,25 @@ namespace Tests
         }
 
         [Fact]
+        public void Checking_for_updates_compares_versions_as_numbers()
+        {
+            string served = Path.Combine(Stubs, "server", "svn", "trunk", "Data", "Version.cfg");
+            string kept = File.ReadAllText(served);
+            // Older than the test host's own version (18.x), though "9" sorts after "18" as text.
+            File.WriteAllText(served, "9.0.0.0");
+            try
+            {
+                Ui(() => Main.BeginInvoke(new Action(Data.Check_For_Updates)));
+                Ui(() => Application.OpenForms.Cast<Form>().Last().DialogResult = DialogResult.No);
+            }
+            finally
+            {
+                File.WriteAllText(served, kept);
+            }
+            Assert.EndsWith("Information: You have the latest version." + Environment.NewLine, Log);
+        }
+
+        [Fact]
         public void Variables_shows_the_chosen_OS()
         {
             Ui(() => Choose("Debian"));
