@@ -36,7 +36,7 @@ namespace Tests
         {
             Ui(() =>
             {
-                Assert.Equal(new[] { "Debian", "Fedora", "Mint" }, Main.TextBox_Search_For_OS.AutoCompleteCustomSource.Cast<string>().Distinct());
+                Assert.Equal(new[] { "Debian", "Fedora", "Mint" }, Main.TextBox_Search_For_OS.AutoCompleteCustomSource.Cast<string>());
                 Assert.Subset(new[] { "Debian", "Fedora", "Mint" }.ToHashSet(), Listed().ToHashSet());
                 Assert.Contains("Debian", Listed());
                 Assert.EndsWith("- 3 Operating Systems", Main.Label_Title.Text);
@@ -114,17 +114,15 @@ namespace Tests
         [Fact]
         public void Choosing_the_damaged_OS_drops_it()
         {
-            int icons = 0;
             Ui(() =>
             {
                 Data.OSL_List();
-                icons = Main.ImageList_Main.Images.Keys.Cast<string>().Count(key => key == "Mint");
                 Choose("Mint");
             });
             Ui(() =>
             {
                 Assert.DoesNotContain("Mint", Listed());
-                Assert.Equal(icons - 1, Main.ImageList_Main.Images.Keys.Cast<string>().Count(key => key == "Mint"));
+                Assert.DoesNotContain("Mint", Main.ImageList_Main.Images.Keys.Cast<string>());
                 Assert.Null(Main.Website);
                 Assert.StartsWith("Mint contains invalid data", Main.NotifyIcon_Main.BalloonTipText);
             });
