@@ -55,19 +55,17 @@ namespace Get_Linux
             catch (WebException ex)
             {
                 ProjectData.SetProjectError(ex);
-                WebException ex2 = ex;
-                My.MyProject.Forms.Main.NotifyIcon_Main.BalloonTipText = "Connection Failed: " + ex2.Message;
+                My.MyProject.Forms.Main.NotifyIcon_Main.BalloonTipText = "Connection Failed: " + ex.Message;
                 My.MyProject.Forms.Main.NotifyIcon_Main.ShowBalloonTip(1500);
-                My.MyProject.Forms.Debug.TextBox_Action_Log.AppendText("<" + Conversions.ToString(DateAndTime.Now.ToString("hh:mm:ss.fff tt")) + "> Error: Connection Failed (" + ex2.Message + ")" + Environment.NewLine);
+                My.MyProject.Forms.Debug.TextBox_Action_Log.AppendText("<" + Conversions.ToString(DateAndTime.Now.ToString("hh:mm:ss.fff tt")) + "> Error: Connection Failed (" + ex.Message + ")" + Environment.NewLine);
                 My.MyProject.Forms.Debug.Variables();
                 ProjectData.ClearProjectError();
             }
             catch (Exception projectError )
             {
                 ProjectData.SetProjectError(projectError);
-                var ex3 = projectError;
 
-                Interaction.MsgBox(ex3.Message, MsgBoxStyle.Critical);
+                Interaction.MsgBox(projectError.Message, MsgBoxStyle.Critical);
                 ProjectData.ClearProjectError();
             }
         }
@@ -98,7 +96,6 @@ namespace Get_Linux
             catch (Exception projectError)
             {
                 ProjectData.SetProjectError(projectError);
-                var ex = projectError;
 
                 My.MyProject.Forms.Debug.TextBox_Action_Log.AppendText("<" + Conversions.ToString(DateAndTime.Now.ToString("hh:mm:ss.fff tt")) + "> Error: Default startup sound settings will be loaded." + Environment.NewLine);
                 My.MyProject.Forms.Settings.RadioButton_Startup_Sound_Default.Checked = true;
@@ -132,7 +129,6 @@ namespace Get_Linux
             catch (Exception projectError)
             {
                 ProjectData.SetProjectError(projectError);
-                var ex = projectError;
 
                 My.MyProject.Forms.Debug.TextBox_Action_Log.AppendText("<" + Conversions.ToString(DateAndTime.Now.ToString("hh:mm:ss.fff tt")) + "> Error: Default download complete sound settings will be loaded." + Environment.NewLine);
                 My.MyProject.Forms.Settings.RadioButton_Download_Complete_Sound_Default.Checked = true;
@@ -247,7 +243,6 @@ namespace Get_Linux
                             }
                             else
                             {
-                                array = null;
                                 Default_Settings();
                                 return;
                             }
@@ -255,7 +250,6 @@ namespace Get_Linux
                     }
                     else
                     {
-                        array = null;
                         Default_Settings();
                         return;
                     }
@@ -272,14 +266,12 @@ namespace Get_Linux
                         }
                         else
                         {
-                            array = null;
                             Default_Settings();
                             return;
                         }
                     }
                     else
                     {
-                        array = null;
                         Default_Settings();
                         return;
                     }
@@ -308,7 +300,6 @@ namespace Get_Linux
                     }
                     else
                     {
-                        array = null;
                         Default_Settings();
                         return;
                     }
@@ -325,14 +316,12 @@ namespace Get_Linux
                         }
                         else
                         {
-                            array = null;
                             Default_Settings();
                             return;
                         }
                     }
                     else
                     {
-                        array = null;
                         Default_Settings();
                         return;
                     }
@@ -352,7 +341,6 @@ namespace Get_Linux
                     }
                     else
                     {
-                        array = null;
                         Default_Settings();
                         return;
                     }
@@ -369,14 +357,12 @@ namespace Get_Linux
                         }
                         else
                         {
-                            array = null;
                             Default_Settings();
                             return;
                         }
                     }
                     else
                     {
-                        array = null;
                         Default_Settings();
                         return;
                     }
@@ -396,7 +382,6 @@ namespace Get_Linux
                     }
                     else
                     {
-                        array = null;
                         Default_Settings();
                         return;
                     }
@@ -405,7 +390,6 @@ namespace Get_Linux
                 catch (Exception projectError)
                 {
                     ProjectData.SetProjectError(projectError);
-                    var ex = projectError;
                     Default_Settings();
                     ProjectData.ClearProjectError();
                 }
@@ -479,8 +463,6 @@ namespace Get_Linux
                         My.MyProject.Forms.Debug.TextBox_Action_Log.AppendText("<" + Conversions.ToString(DateAndTime.Now.ToString("hh:mm:ss.fff tt")) + "> Information: You have the latest version." + Environment.NewLine);
                         Interaction.MsgBox("You have the latest version.", MsgBoxStyle.Information, "Get Linux");
                     }
-                    text = null;
-                    versionInfo = null;
                     return;
                 }
                 Interaction.MsgBox("Please close any downloads before trying to update.", MsgBoxStyle.Information);
@@ -488,20 +470,18 @@ namespace Get_Linux
             catch (WebException ex)
             {
                 ProjectData.SetProjectError(ex);
-                WebException ex2 = ex;
                 My.MyProject.Forms.Main.NotifyIcon_Requesting.Visible = false;
-                My.MyProject.Forms.Main.NotifyIcon_Main.BalloonTipText = "Connection Failed: " + ex2.Message;
+                My.MyProject.Forms.Main.NotifyIcon_Main.BalloonTipText = "Connection Failed: " + ex.Message;
                 My.MyProject.Forms.Main.NotifyIcon_Main.ShowBalloonTip(1500);
-                My.MyProject.Forms.Debug.TextBox_Action_Log.AppendText("<" + Conversions.ToString(DateAndTime.Now.ToString("hh:mm:ss.fff tt")) + "> Error: Connection Failed (" + ex2.Message + ")" + Environment.NewLine);
+                My.MyProject.Forms.Debug.TextBox_Action_Log.AppendText("<" + Conversions.ToString(DateAndTime.Now.ToString("hh:mm:ss.fff tt")) + "> Error: Connection Failed (" + ex.Message + ")" + Environment.NewLine);
                 My.MyProject.Forms.Debug.Variables();
                 ProjectData.ClearProjectError();
             }
             catch (Exception projectError)
             {
                 ProjectData.SetProjectError(projectError);
-                var ex3 = projectError;
                 My.MyProject.Forms.Main.NotifyIcon_Requesting.Visible = false;
-                Interaction.MsgBox(ex3.Message, MsgBoxStyle.Critical);
+                Interaction.MsgBox(projectError.Message, MsgBoxStyle.Critical);
                 ProjectData.ClearProjectError();
             }
         }
@@ -611,7 +591,6 @@ namespace Get_Linux
             catch (Exception projectError)
             {
                 ProjectData.SetProjectError(projectError);
-                var ex = projectError;
                 My.MyProject.Forms.Main.Request = null;
                 My.MyProject.Forms.Main.Connection = false;
                 ProjectData.ClearProjectError();
