@@ -49,7 +49,7 @@ namespace Get_Linux
                 streamReader.Close();
                 stream.Close();
                 My.MyProject.Forms.Main.TextBox_Search_For_OS.AutoCompleteCustomSource = AutoComplete_Operating_Systems;
-                My.MyProject.Forms.Main.Label_Title.Text = Conversions.ToString(My.MyProject.Forms.Main.Text + " - " + Conversions.ToString(My.MyProject.Forms.Main.ListView1.Items.Count) + " Operating Systems");
+                My.MyProject.Forms.Main.Label_Title.Text = My.MyProject.Forms.Main.Text + " - " + Conversions.ToString(My.MyProject.Forms.Main.ListView1.Items.Count) + " Operating Systems";
                 My.MyProject.Forms.Debug.TextBox_Action_Log.AppendText("<" + Conversions.ToString(DateAndTime.Now.ToString("hh:mm:ss.fff tt")) + "> Information: Operating System List Loaded" + Environment.NewLine);
             }
             catch (WebException ex)
@@ -159,19 +159,19 @@ namespace Get_Linux
             var streamWriter = new StreamWriter(Application.StartupPath + "\\Data\\Settings.cfg");
             if (My.MyProject.Forms.Settings.RadioButton_Do_Nothing.Checked == true)
             {
-                streamWriter.WriteLine("DownloadCompletedOption:" + Conversions.ToString(1));
+                streamWriter.WriteLine("DownloadCompletedOption:1");
             }
             else if (My.MyProject.Forms.Settings.RadioButton_Open_Download_File.Checked == true)
             {
-                streamWriter.WriteLine("DownloadCompletedOption:" + Conversions.ToString(2));
+                streamWriter.WriteLine("DownloadCompletedOption:2");
             }
             else if (My.MyProject.Forms.Settings.RadioButton_Open_Download_Folder.Checked == true)
             {
-                streamWriter.WriteLine("DownloadCompletedOption:" + Conversions.ToString(3));
+                streamWriter.WriteLine("DownloadCompletedOption:3");
             }
             else if (My.MyProject.Forms.Settings.RadioButton_Burn_ISO.Checked == true)
             {
-                streamWriter.WriteLine("DownloadCompletedOption:" + Conversions.ToString(4));
+                streamWriter.WriteLine("DownloadCompletedOption:4");
             }
             streamWriter.WriteLine("DownloadEnabled:" + Conversions.ToString(My.MyProject.Forms.Settings.CheckBox_Download_Enabled.Checked));
             if (My.MyProject.Forms.Settings.RadioButton_Download_User.Checked == true)
@@ -427,7 +427,7 @@ namespace Get_Linux
                     string text = streamReader.ReadLine();
                     streamReader.Close();
                     My.MyProject.Forms.Main.NotifyIcon_Requesting.Visible = false;
-                    FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(Application.ExecutablePath.ToString());
+                    FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(Application.ExecutablePath);
                     if (new Version(versionInfo.FileVersion) < new Version(text))
                     {
                         My.MyProject.Forms.Debug.TextBox_Action_Log.AppendText("<" + Conversions.ToString(DateAndTime.Now.ToString("hh:mm:ss.fff tt")) + "> Information: Update is available version " + text + " Download update now?" + Environment.NewLine);
@@ -441,7 +441,7 @@ namespace Get_Linux
                             My.MyProject.Forms.Main.NotifyIcon_Requesting.ShowBalloonTip(1500);
                             My.MyProject.Forms.Debug.TextBox_Action_Log.AppendText("<" + Conversions.ToString(DateAndTime.Now.ToString("hh:mm:ss.fff tt")) + "> Action: Updating..." + Environment.NewLine);
                             File.Delete(Application.StartupPath + "\\Get Linux_OLD.exe");
-                            My.MyProject.Computer.FileSystem.RenameFile(Application.ExecutablePath.ToString(), "Get Linux_OLD.exe");
+                            My.MyProject.Computer.FileSystem.RenameFile(Application.ExecutablePath, "Get Linux_OLD.exe");
                             try
                             {
                                 My.MyProject.Forms.Main.CFG_WebClient.DownloadFile(new Uri(My.MyProject.Server + "/svn/trunk/Data/New Release/Get Linux.exe"), Application.StartupPath + "\\Get Linux.exe");
