@@ -10,13 +10,13 @@ using static Tests.App;
 namespace Tests
 {
     [Collection("App")]
-    public class Jobs
+    public class Program_Tests
     {
         private static readonly string Served = Path.Combine(Stubs, "server", "svn", "trunk", "Data", "Operating Systems");
         private static readonly Get_Linux.Settings Settings = Get_Linux.My.MyProject.Forms.Settings;
         private readonly App app;
 
-        public Jobs(App app)
+        public Program_Tests(App app)
         {
             this.app = app;
         }
